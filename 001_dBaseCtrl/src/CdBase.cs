@@ -747,7 +747,7 @@ namespace dBaseCtrl
 				for(j=0;j<m_FieldInfos.Count;j++)
 				{
 					CFi			= (CFieldInfo)m_FieldInfos[j];
-					strTemp		= m_dt.Rows[i][CFi.Name].ToString();
+					strTemp		= (m_dt.Rows[i][CFi.Name] is DateTime)? ((DateTime)m_dt.Rows[i][CFi.Name]).ToString("yyyyMMdd") : m_dt.Rows[i][CFi.Name].ToString();
 					bColumn		= new byte[CFi.Len];
 					bColumn		= encoding.GetBytes(strTemp);
 					if(bColumn.Length > CFi.Len)

@@ -15,6 +15,7 @@ using MapShape;
 using dBaseCtrl;
 
 using ActiveMap.Map.MapObject;
+using AmShape = MapShape.ShapeFile;
 
 namespace RsnKChk
 {
@@ -233,7 +234,6 @@ namespace RsnKChk
             // frmMain
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 12);
-            this.ClientSize = new System.Drawing.Size(440, 169);
             this.ControlBox = false;
             this.Controls.Add(this.grpJiten);
             this.Controls.Add(this.chkRepair);
@@ -251,6 +251,7 @@ namespace RsnKChk
             this.Name = "frmMain";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "路線価等業務管理システム論理チェックプログラム";
+            this.ClientSize = new System.Drawing.Size(440, 169);
             this.Load += new System.EventHandler(this.frmMain_Load);
             this.grpJiten.ResumeLayout(false);
             this.grpJiten.PerformLayout();
@@ -363,7 +364,7 @@ namespace RsnKChk
 				// reads between checks.
 				Application.DoEvents();	// ﾌﾟﾛｸﾞﾚｽﾊﾞｰを表示させるための必須命令
 				// 末尾のフォルダのみ取り出す
-				string[] folder = strFolder.Split('\\');
+				string[] folder = strFolder.Split(Path.DirectorySeparatorChar);
 				// The city code is taken as the last path segment of the folder. Only a
 				// 5-character name that IsNumeric accepts is processed. Char.IsNumber also accepts
 				// full-width digits, so a name like "１３１０１" qualifies.
