@@ -114,6 +114,40 @@ public class FormTests : IDisposable
 	}
 
 	[Fact]
+	public void CancelStopsTheRunBetweenLayersOnceConfirmed()
+	{
+		foreach (string city in new[] { "13102", "13103", "1310X" })
+		{
+			Directory.Delete(Path.Combine(m_check, city), true);
+		}
+		Button cancel = (Button)TestData.Field(m_form, "cmdCancel");
+		Timer timer = new Timer();
+		timer.Interval = 1;
+		timer.Tick += (s, e) =>
+		{
+			if (cancel.Visible)
+			{
+				cancel.PerformClick();
+			}
+		};
+		timer.Start();
+		int boxes;
+		try
+		{
+			// 開始, Yes; 中止しますか, Yes; 中止しました
+			boxes = TestData.Answer(DialogResult.Yes, ((Button)TestData.Field(m_form, "btnStart")).PerformClick);
+		}
+		finally
+		{
+			timer.Dispose();
+		}
+
+		Assert.Equal(3, boxes);
+		Assert.Empty(Log("13101"));
+		Assert.True(((Button)TestData.Field(m_form, "btnStart")).Visible);
+	}
+
+	[Fact]
 	public void IsConvert3FindsACityByCodeOrMergedCode()
 	{
 		object[] args = { "13101", null, null, null, null, null };
@@ -138,12 +172,19 @@ public class FormTests : IDisposable
 		Assert.Equal(1, TestData.Answer(DialogResult.OK, () => Assert.False((bool)TestData.Call(m_form, "IsConvert3", args))));
 	}
 
-	int CheckRosen(string folder, string name, short type, out string[] log)
+	// Calls a check with a log writer in place of argument logAt; returns what it logged.
+	string[] Logged(string method, object[] args, int logAt, out int nErr)
 	{
 		MemoryStream ms = new MemoryStream();
-		StreamWriter sw = new StreamWriter(ms, Encoding.UTF8);
-		int nErr = (int)TestData.Call(m_form, "CheckRosen", new object[] { 0, folder, name, (short)9, "13101", type, sw, 0.0, 0.0, 6000.0, 6000.0 });
-		log = Encoding.UTF8.GetString(ms.ToArray()).TrimStart('\uFEFF').Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+		args[logAt] = new StreamWriter(ms, new UTF8Encoding(false));
+		nErr = (int)TestData.Call(m_form, method, args);
+		return Encoding.UTF8.GetString(ms.ToArray()).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+	}
+
+	int CheckRosen(string folder, string name, short type, out string[] log)
+	{
+		int nErr;
+		log = Logged("CheckRosen", new object[] { 0, folder, name, (short)9, "13101", type, null, 0.0, 0.0, 6000.0, 6000.0 }, 6, out nErr);
 		return nErr;
 	}
 
@@ -172,11 +213,7 @@ public class FormTests : IDisposable
 
 	string[] CheckDB(string method, string file, DataTable dt, bool repair, out int nErr)
 	{
-		MemoryStream ms = new MemoryStream();
-		StreamWriter sw = new StreamWriter(ms, Encoding.UTF8);
-		object[] args = { dt, file, sw, repair, null };
-		nErr = (int)TestData.Call(m_form, method, args);
-		return Encoding.UTF8.GetString(ms.ToArray()).TrimStart('\uFEFF').Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+		return Logged(method, new object[] { dt, file, null, repair, null }, 2, out nErr);
 	}
 
 	static DataTable Table(string columns, params object[][] rows)
