@@ -120,30 +120,22 @@ public class FormTests : IDisposable
 		{
 			Directory.Delete(Path.Combine(m_check, city), true);
 		}
+		// 中止 is clicked as the first layer starts, so the check asks 中止しますか before the second.
 		Button cancel = (Button)TestData.Field(m_form, "cmdCancel");
-		Timer timer = new Timer();
-		timer.Interval = 1;
-		timer.Tick += (s, e) =>
+		Label info = (Label)TestData.Field(m_form, "lblInfo1");
+		bool clicked = false;
+		info.TextChanged += (s, e) =>
 		{
-			if (cancel.Visible)
+			if (!clicked && info.Text == "13101の路線価線をチェック中...")
 			{
+				clicked = true;
 				cancel.PerformClick();
 			}
 		};
-		timer.Start();
-		int boxes;
-		try
-		{
-			// 開始, Yes; 中止しますか, Yes; 中止しました
-			boxes = TestData.Answer(DialogResult.Yes, ((Button)TestData.Field(m_form, "btnStart")).PerformClick);
-		}
-		finally
-		{
-			timer.Dispose();
-		}
 
-		Assert.Equal(3, boxes);
-		Assert.Empty(Log("13101"));
+		// 開始, Yes; 中止しますか, Yes; 中止しました
+		Assert.Equal(3, TestData.Answer(DialogResult.Yes, ((Button)TestData.Field(m_form, "btnStart")).PerformClick));
+		Assert.Equal(new[] { "-路線価線-", "ｴﾗｰはありませんでした。" }, Log("13101"));
 		Assert.True(((Button)TestData.Field(m_form, "btnStart")).Visible);
 	}
 
