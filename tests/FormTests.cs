@@ -123,12 +123,11 @@ public class FormTests : IDisposable
 		// 中止 is clicked as the first layer starts, so the check asks 中止しますか before the second.
 		Button cancel = (Button)TestData.Field(m_form, "cmdCancel");
 		Label info = (Label)TestData.Field(m_form, "lblInfo1");
-		bool clicked = false;
 		info.TextChanged += (s, e) =>
 		{
-			if (!clicked && info.Text == "13101の路線価線をチェック中...")
+			// set once: 13101 is the only city left
+			if (info.Text == "13101の路線価線をチェック中...")
 			{
-				clicked = true;
 				cancel.PerformClick();
 			}
 		};
