@@ -80,17 +80,23 @@ public class LibraryTests
 	public void CdBaseReadsCharacterNumericLogicalAndDateFields()
 	{
 		string basePath = Path.Combine(m_dir, "READ");
-		TestData.WriteDbf(basePath, "NAME C 8, SMALL N 4, BIG N 8, PRICE N 8 2, FLAG L 1, DAY D 8",
-			new[] { "駅前", "12", "123456", "1.25", "T", "20240131" },
-			new[] { "", "x", "", "-0.5", "?", "" });
+		TestData.WriteDbf(basePath, "NAME C 8, NOTE M 10, SMALL N 4, BIG N 8, PRICE N 8 2, FLAG L 1, DAY D 8",
+			new[] { "駅前", "1", "12", "123456", "1.25", "T", "20240131" },
+			new[] { "", "", "x", "", "-0.5", "?", "" },
+			new[] { "削除", "", "1", "1", "1", "T", "" });
+		// 3行目(レコード長48)は削除済み
+		byte[] bytes = File.ReadAllBytes(basePath + ".DBF");
+		bytes[bytes.Length - 1 - 48] = (byte)'*';
+		File.WriteAllBytes(basePath + ".DBF", bytes);
 
 		DataTable dt = new CdBase().OpenDatabase(basePath + ".DBF");
 
 		Assert.Equal(typeof(short), dt.Columns["SMALL"].DataType);
 		Assert.Equal(typeof(int), dt.Columns["BIG"].DataType);
 		Assert.Equal(typeof(double), dt.Columns["PRICE"].DataType);
-		Assert.Equal(new object[] { "駅前", (short)12, 123456, 1.25, true, new DateTime(2024, 1, 31) }, dt.Rows[0].ItemArray);
-		Assert.Equal(new object[] { "", (short)0, 0, -0.5, false, DBNull.Value }, dt.Rows[1].ItemArray);
+		Assert.Equal(new object[] { "駅前", "1", (short)12, 123456, 1.25, true, new DateTime(2024, 1, 31) }, dt.Rows[0].ItemArray);
+		Assert.Equal(new object[] { "", "", (short)0, 0, -0.5, false, DBNull.Value }, dt.Rows[1].ItemArray);
+		Assert.Equal(2, dt.Rows.Count);
 		Assert.Null(new CdBase().OpenDatabase(Path.Combine(m_dir, "NONE.DBF")));
 	}
 
@@ -113,5 +119,11 @@ public class LibraryTests
 
 		Assert.Equal(dt.Rows[0].ItemArray, read.Rows[0].ItemArray);
 		Assert.Equal(dt.Rows[1].ItemArray, read.Rows[1].ItemArray);
+
+		// 読んだ表に行を足して書き戻す
+		CdBase reopened = new CdBase();
+		reopened.OpenDatabase(path).Rows.Add("C", 7, 0.5, true, DBNull.Value);
+		Assert.True(reopened.WriteDatabase(path));
+		Assert.Equal(new object[] { "C", 7, 0.5, true, DBNull.Value }, new CdBase().OpenDatabase(path).Rows[2].ItemArray);
 	}
 }

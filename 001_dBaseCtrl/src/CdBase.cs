@@ -181,8 +181,10 @@ namespace dBaseCtrl
 						{
 							if(m_lfield <= 4)
 								DT	= DbType.Int16;
-							else
+							else if(m_lfield <= 9)
 								DT	= DbType.Int32;
+							else
+								DT	= DbType.Double;
 						}
 						else
 							DT	= DbType.Double;
@@ -223,6 +225,8 @@ namespace dBaseCtrl
 						iLen	= m_lfield;
 						break;
 					case 'E':
+					default:
+						iLen	= m_lfield;
 						break;
 				}
 				return iLen;
@@ -315,7 +319,7 @@ namespace dBaseCtrl
 			DateTime	CDt		= DateTime.Now;
 			byte[]		bToday	= new byte[3];
 
-			bToday[0]	= (byte)(CDt.Year - 2000);
+			bToday[0]	= (byte)(CDt.Year - 1900);
 			bToday[1]	= (byte)(CDt.Month);
 			bToday[2]	= (byte)(CDt.Day);
 
@@ -333,6 +337,18 @@ namespace dBaseCtrl
 				throw e;
 			}
 			return true;
+		}
+		/// <summary>
+		/// レコード数、ヘッダ長さ、レコード長さを書き込む内容に合わせる
+		/// </summary>
+		/// <param name="lRecordCount">レコ－ド数</param>
+		/// <param name="nHeader">ヘッダ長さ</param>
+		/// <param name="sRecordLength">レコード長さ</param>
+		public void SetLength(int lRecordCount,short nHeader,short sRecordLength)
+		{
+			m_nrec		= lRecordCount;
+			m_lrec		= sRecordLength;
+			m_lheader	= nHeader;
 		}
 		#endregion
 	
@@ -420,59 +436,64 @@ namespace dBaseCtrl
 			{
 				throw e;
 			}
-			m_header	= new CHeader(br);	// dBaseヘッダーの読み込み
-
-			m_FieldInfos = new ArrayList(m_header.FieldCount);
-			for(i=0;i<m_header.FieldCount;i++)
+			try
 			{
-				CFieldInfo fi = new CFieldInfo(br);
-				m_FieldInfos.Add(fi);
-			}
+				m_header	= new CHeader(br);	// dBaseヘッダーの読み込み
 
-			m_dt	= new DataTable();
-			foreach(CFieldInfo fi in m_FieldInfos)
-			{
-				try
+				m_FieldInfos = new ArrayList(m_header.FieldCount);
+				for(i=0;i<m_header.FieldCount;i++)
 				{
-					strFName	= fi.Name;
-					if(m_dt.Columns.Contains(strFName))
+					CFieldInfo fi = new CFieldInfo(br);
+					m_FieldInfos.Add(fi);
+				}
+
+				m_dt	= new DataTable();
+				foreach(CFieldInfo fi in m_FieldInfos)
+				{
+					try
 					{
-						strFName	= string.Format("列{0}",iCnt);
-						iCnt++;
+						strFName	= fi.Name;
+						if(m_dt.Columns.Contains(strFName))
+						{
+							strFName	= string.Format("列{0}",iCnt);
+							iCnt++;
+						}
+						switch(fi.Type)
+						{
+							case DbType.String:
+								m_dt.Columns.Add(strFName,Type.GetType("System.String"));
+								break;
+							case DbType.Date:
+								m_dt.Columns.Add(strFName,Type.GetType("System.DateTime"));
+								break;
+							case DbType.Int16:
+								m_dt.Columns.Add(strFName,Type.GetType("System.Int16"));
+								break;
+							case DbType.Int32:
+								m_dt.Columns.Add(strFName,Type.GetType("System.Int32"));
+								break;
+							case DbType.Double:
+								m_dt.Columns.Add(strFName,Type.GetType("System.Double"));
+								break;
+							case DbType.Boolean:
+								m_dt.Columns.Add(strFName,Type.GetType("System.Boolean"));
+								break;
+						}
 					}
-					switch(fi.Type)
+					catch(InvalidExpressionException e)
 					{
-						case DbType.String:
-							m_dt.Columns.Add(strFName,Type.GetType("System.String"));
-							break;
-						case DbType.Date:
-							m_dt.Columns.Add(strFName,Type.GetType("System.DateTime"));
-							break;
-						case DbType.Int16:
-							m_dt.Columns.Add(strFName,Type.GetType("System.Int16"));
-							break;
-						case DbType.Int32:
-							m_dt.Columns.Add(strFName,Type.GetType("System.Int32"));
-							break;
-						case DbType.Double:
-							m_dt.Columns.Add(strFName,Type.GetType("System.Double"));
-							break;
-						case DbType.Boolean:
-							m_dt.Columns.Add(strFName,Type.GetType("System.Boolean"));
-							break;
+						throw e;
 					}
 				}
-				catch(InvalidExpressionException e)
-				{
-					throw e;
-				}
+				br.BaseStream.Seek((long)1,SeekOrigin.Current); //1barte都飛ばす
+
+				ReadRecords(br);
 			}
-			br.BaseStream.Seek((long)1,SeekOrigin.Current); //1barte都飛ばす
-
-			ReadRecords(br);
-
-			br.Close();
-			fs.Close();
+			finally
+			{
+				br.Close();
+				fs.Close();
+			}
 
 			br	= null;
 			fs	= null;
@@ -493,6 +514,7 @@ namespace dBaseCtrl
 			int			iYear			= 0;
 			int			iMonth			= 0;
 			int			iDay			= 0;
+			bool		bDeleted		= false;	// 削除フラグ
 
 			bColumn		= new byte[m_FieldInfos.Count][];
 			i = 0;
@@ -507,7 +529,7 @@ namespace dBaseCtrl
 				Row = m_dt.NewRow();
 				try
 				{
-					br.ReadChar();		
+					bDeleted	= (br.ReadChar() == '*');
 				}
 				catch(IOException e)
 				{
@@ -631,7 +653,10 @@ namespace dBaseCtrl
 						throw e;
 					}
 				}
-				m_dt.Rows.Add(Row);
+				if(bDeleted == false)
+				{
+					m_dt.Rows.Add(Row);
+				}
 			}
 			return iRecordCount;
 		}
@@ -698,27 +723,37 @@ namespace dBaseCtrl
 			{
 				m_header = new CHeader(m_dt.Rows.Count,iHeaderLen,iRecordLen);
 			}
-			m_header.WriteHeader(bw);
-
-			// フィールド情報の作成
-			foreach(CFieldInfo fi in m_FieldInfos)
+			else
 			{
-				fi.WriteField(bw);
+				m_header.SetLength(m_dt.Rows.Count,iHeaderLen,iRecordLen);
 			}
-			bw.Write((byte)0x0d);
-
-			// レコードの作成
 			try
-			{	
-				WriteRecords(bw);
-			}
-			catch(Exception e)
 			{
-				throw e;
+				m_header.WriteHeader(bw);
+
+				// フィールド情報の作成
+				foreach(CFieldInfo fi in m_FieldInfos)
+				{
+					fi.WriteField(bw);
+				}
+				bw.Write((byte)0x0d);
+
+				// レコードの作成
+				try
+				{	
+					WriteRecords(bw);
+				}
+				catch(Exception e)
+				{
+					throw e;
+				}
+				bw.Flush();
 			}
-			bw.Flush();
-			bw.Close();
-			fs.Close();
+			finally
+			{
+				bw.Close();
+				fs.Close();
+			}
 
 			return true;
 		}
@@ -747,7 +782,7 @@ namespace dBaseCtrl
 				for(j=0;j<m_FieldInfos.Count;j++)
 				{
 					CFi			= (CFieldInfo)m_FieldInfos[j];
-					strTemp		= (m_dt.Rows[i][CFi.Name] is DateTime)? ((DateTime)m_dt.Rows[i][CFi.Name]).ToString("yyyyMMdd") : m_dt.Rows[i][CFi.Name].ToString();
+					strTemp		= (m_dt.Rows[i][j] is DateTime)? ((DateTime)m_dt.Rows[i][j]).ToString("yyyyMMdd") : m_dt.Rows[i][j].ToString();
 					bColumn		= new byte[CFi.Len];
 					bColumn		= encoding.GetBytes(strTemp);
 					if(bColumn.Length > CFi.Len)
