@@ -111,6 +111,12 @@ public class FormTests : IDisposable
 		Assert.Equal("", new CdBase().OpenDatabase(Path.Combine(folder, "HYOJ_SYM.DBF")).Rows[1]["HYOTK_F"]);
 		// 修正しなかった表は書き直さない
 		Assert.Equal(new byte[] { 3, 126, 1, 1 }, File.ReadAllBytes(Path.Combine(m_check, "13101", "ROSN_LIN.DBF")).Take(4));
+
+		// 数値のGAIRO_Fは空にできず、ﾁｪｯｸがｴﾗｰで止まっても、ﾛｸﾞは閉じてﾎﾞﾀﾝは戻る
+		TestData.WriteDbf(Path.Combine(m_check, "13101", "ROSN_LIN"), "ROSEN_N C 10, ROSEN_K N 8, GAIRO_F N 2, YOUTO C 3", new[] { "A1", "120", "3", "400" }, new[] { "A2", "80", "2", "419" });
+		Start("chkRepair");
+		Assert.True(((Button)TestData.Field(m_form, "btnClose")).Visible);
+		new FileStream(Path.Combine(m_check, "13101", "13101.log"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 	}
 
 	[Fact]

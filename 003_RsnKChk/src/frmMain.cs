@@ -345,42 +345,66 @@ namespace RsnKChk
 			btnClose.Visible = false;
 			cmdCancel.Visible = true;
 
-			// フォルダ一覧を作成
-			strFolders = Directory.GetDirectories(m_strCheckPath);
-
-			// プログレスバー初期化
-			progressBar1.Minimum = 0;
-			progressBar1.Value = 0;
-			// Maximum equals the number of subfolders. With no subfolders the loop never runs and
-			// the run ends at once.
-			progressBar1.Maximum = strFolders.Length;
-			// フォルダの数分ループ開始
-			foreach (string strFolder in strFolders) 
+			try
 			{
-				// Value is raised before each folder, so it reaches Maximum when the last folder
-				// starts. Folders that are not city codes still advance it.
-				progressBar1.Value++;
-				// DoEvents also lets a click on cmdCancel run and set m_bCancel, which IsCancel
-				// reads between checks.
-				Application.DoEvents();	// ﾌﾟﾛｸﾞﾚｽﾊﾞｰを表示させるための必須命令
-				// 末尾のフォルダのみ取り出す
-				string[] folder = strFolder.Split(Path.DirectorySeparatorChar);
-				// The city code is taken as the last path segment of the folder. Only a
-				// 5-character name that IsNumeric accepts is processed. Char.IsNumber also accepts
-				// full-width digits, so a name like "１３１０１" qualifies.
-				strCity = folder[folder.Length - 1];
-				// 市コードのフォルダしか見ない
-				if (strCity.Length == 5 && IsNumeric(strCity, false)) 
+				// フォルダ一覧を作成
+				strFolders = Directory.GetDirectories(m_strCheckPath);
+
+				// プログレスバー初期化
+				progressBar1.Minimum = 0;
+				progressBar1.Value = 0;
+				// Maximum equals the number of subfolders. With no subfolders the loop never runs and
+				// the run ends at once.
+				progressBar1.Maximum = strFolders.Length;
+				// フォルダの数分ループ開始
+				foreach (string strFolder in strFolders) 
 				{
-					strPath = String.Format("{0}\\{1}.log", strFolder, strCity);
-					if (File.Exists(strPath)) 
+					// Value is raised before each folder, so it reaches Maximum when the last folder
+					// starts. Folders that are not city codes still advance it.
+					progressBar1.Value++;
+					// DoEvents also lets a click on cmdCancel run and set m_bCancel, which IsCancel
+					// reads between checks.
+					Application.DoEvents();	// ﾌﾟﾛｸﾞﾚｽﾊﾞｰを表示させるための必須命令
+					// 末尾のフォルダのみ取り出す
+					string[] folder = strFolder.Split(Path.DirectorySeparatorChar);
+					// The city code is taken as the last path segment of the folder. Only a
+					// 5-character name that IsNumeric accepts is processed. Char.IsNumber also accepts
+					// full-width digits, so a name like "１３１０１" qualifies.
+					strCity = folder[folder.Length - 1];
+					// 市コードのフォルダしか見ない
+					if (strCity.Length == 5 && IsNumeric(strCity, false)) 
 					{
+						strPath = String.Format("{0}\\{1}.log", strFolder, strCity);
+						if (File.Exists(strPath)) 
+						{
+							try 
+							{	// 同じﾌｫﾙﾀﾞにﾛｸﾞﾌｧｲﾙを上書きしない様にする
+								// The old log is deleted, and the new one is then opened in Append
+								// mode, so each run starts an empty file. If the delete fails, the
+								// whole run stops and the buttons are restored.
+								File.Delete(strPath);
+							}
+							catch (Exception exp) 
+							{
+								MessageBox.Show("" + "\n" + exp.Message + "\n" + exp.StackTrace,
+									"RsnKChk", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+								chkLogFile.Enabled = true;
+								btnStart.Visible = true;
+								btnClose.Visible = true;
+								cmdCancel.Visible = false;
+								m_bCancel = true;
+								lblInfo1.Text = "";
+								progressBar1.Value = 0;
+								return;
+							}
+						}
+						// ﾛｸﾞﾌｧｲﾙが開けなければ処理中止
 						try 
-						{	// 同じﾌｫﾙﾀﾞにﾛｸﾞﾌｧｲﾙを上書きしない様にする
-							// The old log is deleted, and the new one is then opened in Append
-							// mode, so each run starts an empty file. If the delete fails, the
-							// whole run stops and the buttons are restored.
-							File.Delete(strPath);
+						{
+							// If the log cannot be opened, the whole run stops with the buttons
+							// restored, not just this city.
+							fs = new FileStream(strPath, FileMode.Append,
+								FileAccess.Write, FileShare.Read);
 						}
 						catch (Exception exp) 
 						{
@@ -395,231 +419,224 @@ namespace RsnKChk
 							progressBar1.Value = 0;
 							return;
 						}
-					}
-					// ﾛｸﾞﾌｧｲﾙが開けなければ処理中止
-					try 
-					{
-						// If the log cannot be opened, the whole run stops with the buttons
-						// restored, not just this city.
-						fs = new FileStream(strPath, FileMode.Append,
-							FileAccess.Write, FileShare.Read);
-					}
-					catch (Exception exp) 
-					{
-						MessageBox.Show("" + "\n" + exp.Message + "\n" + exp.StackTrace,
-							"RsnKChk", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-						chkLogFile.Enabled = true;
-						btnStart.Visible = true;
-						btnClose.Visible = true;
-						cmdCancel.Visible = false;
-						m_bCancel = true;
-						lblInfo1.Text = "";
-						progressBar1.Value = 0;
-						return;
-					}
-					sw = new StreamWriter(fs,
-						System.Text.Encoding.GetEncoding("Shift_JIS"));
-					// AutoFlush plus the Flush in WriteLineLog means each line is on disk as soon
-					// as it is written.
-					sw.AutoFlush = true; // 処理を止めた時にﾛｸﾞファイルの途中ﾃﾞｰﾀが消えない様にする
+						sw = new StreamWriter(fs,
+							System.Text.Encoding.GetEncoding("Shift_JIS"));
+						// AutoFlush plus the Flush in WriteLineLog means each line is on disk as soon
+						// as it is written.
+						sw.AutoFlush = true; // 処理を止めた時にﾛｸﾞファイルの途中ﾃﾞｰﾀが消えない様にする
 
-					// When no map registration is found, that message is the only line in the log.
-					// It is kept even with chkLogFile checked, because the empty-log delete is
-					// only in the else branch.
-					if (!IsConvert3(strCity, out sKei, out dLeft, out dTop, out dRight, out dBottom)) 
-					{
-						WriteLineLog(sw, "地図の登録情報が見つかりません。地図がｲﾝｽﾄｰﾙされているか確認して下さい。");
-						sw.Flush();
-						sw.Close();
-						sw = null;
-						fs.Close();
-						fs = null;
-					}
-					else
-					{	// 都市情報設定されていた場合
-						// chkLogFile unchecked writes a header and a "no errors" line for every
-						// section. Checked, it writes no section headers, sums the errors and
-						// deletes the log of a city with none.
-						if (!bLogFile) 
-						{	// 常にﾛｸﾞﾌｧｲﾙを作成する
-							// IsCancel is polled only between file checks, so a cancel takes
-							// effect after the current file finishes. Breaking here leaves the
-							// writer open; it is closed after the loop.
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の路線価線をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							WriteLineLog(sw, "-路線価線-");
-							if (CheckRosen(0, strFolder, "ROSN_LIN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POLYLINE, sw, dLeft, dTop, dRight, dBottom) == 0) 
-							{
-								WriteLineLog(sw, "ｴﾗｰはありませんでした。");
-							}
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の路線価矢印をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							WriteLineLog(sw, "-路線価矢印-");
-							if (CheckRosen(0, strFolder, "ROSN_SYM", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
-							{
-								WriteLineLog(sw, "ｴﾗｰはありませんでした。");
-							}
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の路線価番号をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							WriteLineLog(sw, "-路線価番号-");
-							if (CheckRosen(0, strFolder, "ROSN_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
-							{
-								WriteLineLog(sw, "ｴﾗｰはありませんでした。");
-							}
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の標準宅地をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							WriteLineLog(sw, "-標準宅地シンボル-");
-							if (CheckRosen(1, strFolder, "HYOJ_SYM", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
-							{
-								WriteLineLog(sw, "ｴﾗｰはありませんでした。");
-							}
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の標準宅地番号をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							WriteLineLog(sw, "-標準宅地番号-");
-							if (CheckRosen(1, strFolder, "HYOJ_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
-							{
-								WriteLineLog(sw, "ｴﾗｰはありませんでした。");
-							}
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の状況類似地域をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							WriteLineLog(sw, "-状況類似地域-");
-							if (CheckRosen(2, strFolder, "JYOU_LIN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POLYGON, sw, dLeft, dTop, dRight, dBottom) == 0) 
-							{
-								WriteLineLog(sw, "ｴﾗｰはありませんでした。");
-							}
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の状況類似地域番号をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							WriteLineLog(sw, "-状況類似地域番号-");
-							if (CheckRosen(2, strFolder, "JYOU_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
-							{
-								WriteLineLog(sw, "ｴﾗｰはありませんでした。");
-							}
-						}
-						else 
-						{	// ﾛｸﾞﾌｧｲﾙ作ったり作らなかったり
-							// The error total is reset per city, so one city's errors cannot keep
-							// another city's log from being deleted.
-							nErr = 0;
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の路線価線をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							nErr += CheckRosen(0, strFolder, "ROSN_LIN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POLYLINE, sw, dLeft, dTop, dRight, dBottom);
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の路線価矢印をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							nErr += CheckRosen(0, strFolder, "ROSN_SYM", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の路線価番号をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							nErr += CheckRosen(0, strFolder, "ROSN_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の標準宅地をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							nErr += CheckRosen(1, strFolder, "HYOJ_SYM", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の標準宅地番号をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							nErr += CheckRosen(1, strFolder, "HYOJ_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の状況類似地域をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							nErr += CheckRosen(2, strFolder, "JYOU_LIN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POLYGON, sw, dLeft, dTop, dRight, dBottom);
-							if ((bCancel = IsCancel()) == true) 
-							{
-								break;
-							}
-							strInfo = String.Format("{0}の状況類似地域番号をチェック中...", strCity);
-							lblInfo1.Text = strInfo;
-							Application.DoEvents();	// 情報を表示させるための必須命令
-							nErr += CheckRosen(2, strFolder, "JYOU_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
-						}
-						sw.Flush();
-						sw.Close();
-						sw = null;
-						fs.Close();
-						fs = null;
-						// Repairs also count as errors, so a city whose values were auto-corrected
-						// keeps its log even when this box is checked.
-						if (bLogFile) 
+						// When no map registration is found, that message is the only line in the log.
+						// It is kept even with chkLogFile checked, because the empty-log delete is
+						// only in the else branch.
+						if (!IsConvert3(strCity, out sKei, out dLeft, out dTop, out dRight, out dBottom)) 
 						{
-							if (nErr == 0) 
-							{	// ｴﾗｰがありませんでしたの場合、その市のﾛｸﾞを消す
-								File.Delete(strPath);
+							WriteLineLog(sw, "地図の登録情報が見つかりません。地図がｲﾝｽﾄｰﾙされているか確認して下さい。");
+							sw.Flush();
+							sw.Close();
+							sw = null;
+							fs.Close();
+							fs = null;
+						}
+						else
+						{	// 都市情報設定されていた場合
+							// chkLogFile unchecked writes a header and a "no errors" line for every
+							// section. Checked, it writes no section headers, sums the errors and
+							// deletes the log of a city with none.
+							if (!bLogFile) 
+							{	// 常にﾛｸﾞﾌｧｲﾙを作成する
+								// IsCancel is polled only between file checks, so a cancel takes
+								// effect after the current file finishes. Breaking here leaves the
+								// writer open; it is closed after the loop.
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の路線価線をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								WriteLineLog(sw, "-路線価線-");
+								if (CheckRosen(0, strFolder, "ROSN_LIN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POLYLINE, sw, dLeft, dTop, dRight, dBottom) == 0) 
+								{
+									WriteLineLog(sw, "ｴﾗｰはありませんでした。");
+								}
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の路線価矢印をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								WriteLineLog(sw, "-路線価矢印-");
+								if (CheckRosen(0, strFolder, "ROSN_SYM", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
+								{
+									WriteLineLog(sw, "ｴﾗｰはありませんでした。");
+								}
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の路線価番号をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								WriteLineLog(sw, "-路線価番号-");
+								if (CheckRosen(0, strFolder, "ROSN_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
+								{
+									WriteLineLog(sw, "ｴﾗｰはありませんでした。");
+								}
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の標準宅地をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								WriteLineLog(sw, "-標準宅地シンボル-");
+								if (CheckRosen(1, strFolder, "HYOJ_SYM", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
+								{
+									WriteLineLog(sw, "ｴﾗｰはありませんでした。");
+								}
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の標準宅地番号をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								WriteLineLog(sw, "-標準宅地番号-");
+								if (CheckRosen(1, strFolder, "HYOJ_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
+								{
+									WriteLineLog(sw, "ｴﾗｰはありませんでした。");
+								}
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の状況類似地域をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								WriteLineLog(sw, "-状況類似地域-");
+								if (CheckRosen(2, strFolder, "JYOU_LIN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POLYGON, sw, dLeft, dTop, dRight, dBottom) == 0) 
+								{
+									WriteLineLog(sw, "ｴﾗｰはありませんでした。");
+								}
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の状況類似地域番号をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								WriteLineLog(sw, "-状況類似地域番号-");
+								if (CheckRosen(2, strFolder, "JYOU_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom) == 0) 
+								{
+									WriteLineLog(sw, "ｴﾗｰはありませんでした。");
+								}
+							}
+							else 
+							{	// ﾛｸﾞﾌｧｲﾙ作ったり作らなかったり
+								// The error total is reset per city, so one city's errors cannot keep
+								// another city's log from being deleted.
+								nErr = 0;
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の路線価線をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								nErr += CheckRosen(0, strFolder, "ROSN_LIN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POLYLINE, sw, dLeft, dTop, dRight, dBottom);
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の路線価矢印をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								nErr += CheckRosen(0, strFolder, "ROSN_SYM", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の路線価番号をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								nErr += CheckRosen(0, strFolder, "ROSN_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の標準宅地をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								nErr += CheckRosen(1, strFolder, "HYOJ_SYM", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の標準宅地番号をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								nErr += CheckRosen(1, strFolder, "HYOJ_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の状況類似地域をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								nErr += CheckRosen(2, strFolder, "JYOU_LIN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POLYGON, sw, dLeft, dTop, dRight, dBottom);
+								if ((bCancel = IsCancel()) == true) 
+								{
+									break;
+								}
+								strInfo = String.Format("{0}の状況類似地域番号をチェック中...", strCity);
+								lblInfo1.Text = strInfo;
+								Application.DoEvents();	// 情報を表示させるための必須命令
+								nErr += CheckRosen(2, strFolder, "JYOU_ANN", sKei, strCity, (short)MapShape.ShapeFile.enumShape_Type.POINT, sw, dLeft, dTop, dRight, dBottom);
+							}
+							sw.Flush();
+							sw.Close();
+							sw = null;
+							fs.Close();
+							fs = null;
+							// Repairs also count as errors, so a city whose values were auto-corrected
+							// keeps its log even when this box is checked.
+							if (bLogFile) 
+							{
+								if (nErr == 0) 
+								{	// ｴﾗｰがありませんでしたの場合、その市のﾛｸﾞを消す
+									File.Delete(strPath);
+								}
 							}
 						}
 					}
 				}
 			}
-
-			// 中止で抜けた場合もﾛｸﾞﾌｧｲﾙを閉じる
-			if (sw != null) 
+			catch (Exception)
 			{
-				sw.Close();
-				sw = null;
+				// ｴﾗｰで抜けた場合もﾎﾞﾀﾝを戻す
+				chkLogFile.Enabled = true;
+				btnStart.Visible = true;
+				btnClose.Visible = true;
+				cmdCancel.Visible = false;
+				m_bCancel = true;
+				lblInfo1.Text = "";
+				progressBar1.Value = 0;
+				throw;
 			}
-			if (fs != null) 
+			finally
 			{
-				fs.Close();
-				fs = null;
+				// 中止やｴﾗｰで抜けた場合もﾛｸﾞﾌｧｲﾙを閉じる
+				if (sw != null) 
+				{
+					sw.Close();
+					sw = null;
+				}
+				if (fs != null) 
+				{
+					fs.Close();
+					fs = null;
+				}
 			}
 
 			// The city table is only used to confirm that RsnK.mdb opens before the loop starts.
@@ -980,7 +997,7 @@ namespace RsnKChk
 			amShape = new AmShape();
 			// SHPファイルをオープン
 			try {
-				amShape.OpenShapeFile(strPath);
+				amShape.OpenShapeFile(String.Format("{0}\\{1}", strFolder, strName2));
 			}
 			catch (Exception) {
 				WriteLineLog(sw, String.Format("{0}ファイルをオープンできません。", strName2));
@@ -2661,8 +2678,8 @@ namespace RsnKChk
 			DialogResult dlgrslt;
 			dlgrslt = MessageBox.Show(String.Format("中止しますか？"), APP_NAME, btn,
 				MessageBoxIcon.Information);
-			// Only Yes restores the buttons and returns true. On No, m_bCancel stays set, so the
-			// question is asked again at the next check.
+			// Only Yes restores the buttons and returns true. On No, m_bCancel is cleared, so the
+			// check goes on until 中止 is clicked again.
 			if (dlgrslt == DialogResult.Yes) 
 			{
 				chkLogFile.Enabled = true;
@@ -2674,6 +2691,7 @@ namespace RsnKChk
 			}
 			else 
 			{
+				m_bCancel = false;
 				return bCancel;
 			}
 			return bCancel;
@@ -2681,7 +2699,7 @@ namespace RsnKChk
 
 		private void frmMain_Load(object sender, System.EventArgs e)
 		{
-			IntPtr Ptr = Marshal.AllocHGlobal(256);
+			IntPtr Ptr = Marshal.AllocHGlobal(256 * Marshal.SystemDefaultCharSize);
 			// A file name with no path makes GetPrivateProfileString look for ROSEN.ini in the
 			// Windows directory. The [SET] Path value names the folder that holds RsnK.mdb.
 			GetPrivateProfileString("SET", "Path", "", Ptr, 256, RSN_INI);
