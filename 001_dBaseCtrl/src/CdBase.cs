@@ -37,7 +37,7 @@ namespace dBaseCtrl
 		public CFieldInfo(string strFieldName,char cType,short sFieldLength,short sDecLength)
 		{
 			Encoding	encoding	= Encoding.GetEncoding("Shift_JIS");
-			byte[]		m_FName		= new byte[11];
+			byte[]		bFName		= new byte[11];
 			m_reserve1	= new byte[5];
 			m_reserve2	= new byte[8];
 			int			iLen;
@@ -47,9 +47,9 @@ namespace dBaseCtrl
 			iLen    = (bTemp.Length >= 10)? 10 : bTemp.Length;
 			for(int i=0;i<iLen;i++)
 			{
-				m_FName[i]	= bTemp[i];
+				bFName[i]	= bTemp[i];
 			}
-			m_Name	= encoding.GetString(m_FName,0,iLen);
+			m_Name	= encoding.GetString(bFName,0,iLen);
 			switch(cType)
 			{
 				case 'C' :
@@ -88,18 +88,18 @@ namespace dBaseCtrl
 		{
 			Encoding	encoding	= Encoding.GetEncoding("Shift_JIS");
 			int			i;
-			byte[]		m_FName		= new byte[11];
+			byte[]		bFName		= new byte[11];
 			m_reserve1	= new byte[5];
 			m_reserve2	= new byte[8];
 			try
 			{
-				m_FName = br.ReadBytes(m_FName.Length);
-				for(i=0;i<m_FName.Length;i++)
+				bFName = br.ReadBytes(bFName.Length);
+				for(i=0;i<bFName.Length;i++)
 				{
-					if(m_FName[i] == 0)
+					if(bFName[i] == 0)
 						break;
 				}
-				m_Name	= encoding.GetString(m_FName,0,i);
+				m_Name	= encoding.GetString(bFName,0,i);
 				m_type = br.ReadChar();
 				m_fad = br.ReadInt32();
 				m_lfield = br.ReadByte();
@@ -485,7 +485,7 @@ namespace dBaseCtrl
 						throw e;
 					}
 				}
-				br.BaseStream.Seek((long)1,SeekOrigin.Current); //1barte都飛ばす
+				br.BaseStream.Seek(1,SeekOrigin.Current); //1barte都飛ばす
 
 				ReadRecords(br);
 			}
@@ -783,7 +783,6 @@ namespace dBaseCtrl
 				{
 					CFi			= (CFieldInfo)m_FieldInfos[j];
 					strTemp		= (m_dt.Rows[i][j] is DateTime)? ((DateTime)m_dt.Rows[i][j]).ToString("yyyyMMdd") : m_dt.Rows[i][j].ToString();
-					bColumn		= new byte[CFi.Len];
 					bColumn		= encoding.GetBytes(strTemp);
 					if(bColumn.Length > CFi.Len)
 					{
@@ -881,8 +880,8 @@ namespace dBaseCtrl
 		/// 文字列（null または 空の文字列を含む）を数値に変換できない場合、False を返します。
 		/// </summary>
 		/// <param name="strValue">判定する文字列</param>
-		/// <param name="bKanma">bKanma == true 小数点の場合はOK</param>
-		private bool IsNumeric(string strValue,bool bKanma)
+		/// <param name="bDecimal">bDecimal == true 小数点の場合はOK</param>
+		private bool IsNumeric(string strValue,bool bDecimal)
 		{
 			char[]	cWork;
 			bool	bRet	= true;
@@ -903,7 +902,7 @@ namespace dBaseCtrl
 				{
 					continue;
 				}
-				if(bKanma == true)
+				if(bDecimal == true)
 				{
 					switch(c)
 					{
