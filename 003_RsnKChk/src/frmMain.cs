@@ -300,7 +300,7 @@ namespace RsnKChk
 			{
                 // Nothing starts until the user confirms. Exceptions from the run end up in the
                 // message box below.
-                if (MessageBox.Show(string.Format("ﾁｪｯｸﾌﾟﾛｸﾞﾗﾑを開始します。よろしいですか(Y/N)"), APP_NAME,
+                if (MessageBox.Show("ﾁｪｯｸﾌﾟﾛｸﾞﾗﾑを開始します。よろしいですか(Y/N)", APP_NAME,
                         MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No)
                 {
                     return;
@@ -710,7 +710,6 @@ namespace RsnKChk
 			sKei = 0;
 
 			strQ = String.Format("CODE={0}", strCityCode);
-			strQ = String.Format("CODE={0}", strCityCode);
 			// 座標系、各登録範囲を取得
 			rows = dt.Select(strQ);
 			if (rows.Length == 0) 
@@ -872,7 +871,6 @@ namespace RsnKChk
 			// The connection string is the Jet provider prefix followed by the full path of
 			// RsnK.mdb.
 			strPath = String.Format("{0}{1}\\RsnK.mdb", MDB_PROVIDER, m_strBasePath);
-			strPath = String.Format("{0}{1}\\RsnK.mdb", MDB_PROVIDER, m_strBasePath);
 			connNew = new OleDbConnection();
 			connNew.ConnectionString = strPath;
 
@@ -886,7 +884,6 @@ namespace RsnKChk
 					APP_NAME, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return null;
 			}
-			strQ = "SELECT * FROM MAP_INSTALL";
 			strQ = "SELECT * FROM MAP_INSTALL";
 			dt = new DataTable();
 			adapNew = new OleDbDataAdapter();
@@ -910,11 +907,11 @@ namespace RsnKChk
 		}
 
 		// 引数に与えられた文字列が数値かどうか判定する
-		private bool IsNumeric(string strValue, bool bKanma)
+		private bool IsNumeric(string strValue, bool bDecimal)
 		{
 			bool		bRet = true;
 
-			// An empty string is never numeric. With bKanma true, '.' is also allowed anywhere and
+			// An empty string is never numeric. With bDecimal true, '.' is also allowed anywhere and
 			// any number of times, so "1.2.3" passes.
 			if (strValue.Length == 0) 
 			{
@@ -926,7 +923,7 @@ namespace RsnKChk
 				// digits, not only ASCII 0–9.
 				if (Char.IsNumber(ch) == false) 
 				{
-					if (bKanma) 
+					if (bDecimal) 
 					{
 						if (ch != '.') 
 						{
@@ -1181,7 +1178,7 @@ namespace RsnKChk
 				return;
 			}
 
-			strName = String.Format("ROSN_LIN.SHP");
+			strName = "ROSN_LIN.SHP";
 			strPath = String.Format("{0}\\ROSN_LIN.SHP", strFolder);
 			amShape = new AmShape();
 			// SHPファイルをオープン
@@ -1305,7 +1302,7 @@ namespace RsnKChk
 				return;
 			}
 
-			strName = String.Format("ROSN_SYM.SHP");
+			strName = "ROSN_SYM.SHP";
 			strPath = String.Format("{0}\\ROSN_SYM.SHP", strFolder);
 			amShape = new AmShape();
 			// SHPファイルをオープン
@@ -1425,7 +1422,7 @@ namespace RsnKChk
 				return;
 			}
 
-			strName = String.Format("ROSN_ANN.SHP");
+			strName = "ROSN_ANN.SHP";
 			strPath = String.Format("{0}\\ROSN_ANN.SHP", strFolder);
 			amShape = new AmShape();
 			// SHPファイルをオープン
@@ -1521,7 +1518,7 @@ namespace RsnKChk
 
 			//ROSN(路線価線)マッピングジョブのチェック(属性項目「路線価番号」)
 			bColumn = false;
-			strColumn = String.Format("ROSEN_N");
+			strColumn = "ROSEN_N";
 			// The column test compares upper-cased names, so a column named "rosen_n" satisfies
 			// it.
 			foreach (DataColumn column in dt.Columns) 
@@ -1899,7 +1896,7 @@ namespace RsnKChk
 			bColumn = false;
 			// Rules for standard lot attributes. HYOTK_N is required and, unlike ROSEN_N, an empty
 			// key is reported but does not skip the row with continue.
-			strColumn = String.Format("HYOTK_N");
+			strColumn = "HYOTK_N";
 			foreach (DataColumn column in dt.Columns) {
 				if (column.ColumnName.ToUpper() == strColumn) {
 					bColumn = true;
@@ -2271,7 +2268,7 @@ namespace RsnKChk
 			bColumn = false;
 			// Rules for similar-area attributes. Both JKONO and YOUTO must exist as columns. A
 			// missing one adds 1 and ends the check.
-			strColumn = String.Format("JKONO");
+			strColumn = "JKONO";
 			foreach (DataColumn column in dt.Columns) 
 			{
 				if (column.ColumnName.ToUpper() == strColumn) 
@@ -2287,7 +2284,7 @@ namespace RsnKChk
 				return nErr;
 			}
 			bColumn = false;
-			strColumn = String.Format("YOUTO");
+			strColumn = "YOUTO";
 			foreach (DataColumn column in dt.Columns) 
 			{
 				if (column.ColumnName.ToUpper() == strColumn) 
@@ -2306,7 +2303,7 @@ namespace RsnKChk
 			{
 				string strValue;
 				// strColumn is set again on every row because the YOUTO block below changes it.
-				strColumn = String.Format("JKONO");
+				strColumn = "JKONO";
 				try 
 				{
 					strValue = (string)dt.Rows[idx][strColumn];
@@ -2326,7 +2323,7 @@ namespace RsnKChk
 				}
 				else 
 				{	//2008.6.26追加修正　用途地区、文字の回転角度、文字の基準位置
-					strColumn = String.Format("YOUTO");
+					strColumn = "YOUTO";
 					try {
 						// YOUTO is required here when JKONO is set. It is checked with IsNumeric
 						// and Convert.ToInt16 instead of int.TryParse, and is never repaired in
@@ -2651,7 +2648,7 @@ namespace RsnKChk
 
 		private void btnClose_Click(object sender, System.EventArgs e)
 		{
-			if (MessageBox.Show(String.Format("終了しますか？"), APP_NAME, MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes) {
+			if (MessageBox.Show("終了しますか？", APP_NAME, MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes) {
 				Application.Exit();
 			}
 		}
@@ -2676,7 +2673,7 @@ namespace RsnKChk
 			}
 			MessageBoxButtons btn = MessageBoxButtons.YesNo;
 			DialogResult dlgrslt;
-			dlgrslt = MessageBox.Show(String.Format("中止しますか？"), APP_NAME, btn,
+			dlgrslt = MessageBox.Show("中止しますか？", APP_NAME, btn,
 				MessageBoxIcon.Information);
 			// Only Yes restores the buttons and returns true. On No, m_bCancel is cleared, so the
 			// check goes on until 中止 is clicked again.
@@ -2715,7 +2712,6 @@ namespace RsnKChk
 				return;
 			}
 
-			m_strBasePath = strPath;
 			m_strBasePath = strPath;
 			// The folder to check defaults to the program's own folder until the user picks
 			// another.
@@ -2859,14 +2855,11 @@ namespace RsnKChk
 		{
 			string[]			strFolders;			//ﾌｫﾙﾀﾞ一覧
 			string				strCity = null;		//現在処理中のﾌｫﾙﾀﾞを示す市町村コード
-			string				strPath = null;		
 			string				strInfo = null;
-			bool				bLogFile = chkLogFile.Checked;
 
 			bool				bCancel = false;	//ﾌﾟﾛｸﾞﾚｽﾊﾞｰ経由のﾁｪｯｸ中断要求
 
 			string fileExist = null;
-			string fileAlert = null;
 			string fileRepair = null;
 			string fileError = null;							//logファイルパス&名称
 			StreamWriter swLogCnt = null;					//市町村ごとのエラー集計ログ
@@ -3239,7 +3232,6 @@ namespace RsnKChk
 			bool	bColumn  = false;
 			string	strColumn;
 			int		idx;
-			string	strEdit;
 			int		nValue;			
 			int		nErr = 0;
 
@@ -3257,7 +3249,7 @@ namespace RsnKChk
 
 			//ROSN(路線価線)マッピングジョブのチェック(属性項目「路線価番号」)
 			bColumn = false;
-			strColumn = String.Format("ROSEN_N");
+			strColumn = "ROSEN_N";
 			foreach (DataColumn column in dt.Columns) {
 				if (column.ColumnName.ToUpper() == strColumn) {
 					bColumn = true;
@@ -3277,13 +3269,11 @@ namespace RsnKChk
 					// Rows with an empty or non-text key are counted in nErr and skipped without a
 					// CSV line, because every line needs the key as its record number.
 					if (strRosenK.Length == 0) {
-						strEdit = String.Format("{0}", idx + 1);
 						nErr++;
 						continue; // 次のデータへ
 					}
 				}
 				catch (Exception) {
-					strEdit = String.Format("{0}", idx + 1);
 					nErr++;
 					continue; // 次のデータへ
 				}
@@ -3676,7 +3666,6 @@ namespace RsnKChk
 			bool		bColumn	= false;
 			string		strColumn;
 			int			idx;
-			string		strEdit;
 			int			nValue;
 
 			double internalValue;
@@ -3693,7 +3682,7 @@ namespace RsnKChk
 			//HTYJ(標準宅地)マッピングジョブのチェック(属性項目「財産番号」)
 			//2008.9.9仕様変更に伴い、正味の標準宅地のデータ項目部分のﾁｪｯｸを行うよう変更する
 			bColumn = false;
-			strColumn = String.Format("HYOTK_N");
+			strColumn = "HYOTK_N";
 			foreach (DataColumn column in dt.Columns) 
 			{
 				if (column.ColumnName.ToUpper() == strColumn) 
@@ -3717,14 +3706,12 @@ namespace RsnKChk
 					strHyojunK = (string)dt.Rows[idx]["HYOTK_N"];
 					if (strHyojunK.Length == 0) 
 					{
-						strEdit = String.Format("{0}", idx + 1);
 						nErr++;
 						continue; // 次のデータへ
 					}
 				}
 				catch (Exception) 
 				{
-					strEdit = String.Format("{0}", idx + 1);
 					nErr++;
 					continue; // 次のデータへ
 				}
@@ -4125,7 +4112,6 @@ namespace RsnKChk
 			string		strColumn;
 			int			idx;
 			short		sKei;
-			string		strEdit;
 			int			nValue;
 
 			double internalValue;
@@ -4142,7 +4128,7 @@ namespace RsnKChk
 
 			//JYOU(状況類似)マッピングジョブのチェック(属性項目「状況類似地域番号」)
 			bColumn = false;
-			strColumn = String.Format("JKONO");
+			strColumn = "JKONO";
 			foreach (DataColumn column in dt.Columns) 
 			{
 				if (column.ColumnName.ToUpper() == strColumn) 
@@ -4166,14 +4152,12 @@ namespace RsnKChk
 					jyoukeiko = (string)dt.Rows[idx][strColumn];
 					if (jyoukeiko.Length == 0) 
 					{
-						strEdit = String.Format("{0}", idx + 1);
 						nErr++;
 						continue; // 次のデータへ
 					}
 				}
 				catch (Exception) 
 				{
-					strEdit = String.Format("{0}", idx + 1); 
 					nErr++;
 					continue; // 次のデータへ
 				}
@@ -4190,7 +4174,6 @@ namespace RsnKChk
 						bool bValue = false;
 						if (IsNumeric(sData, false) == false) 
 						{
-							strEdit = String.Format("{0}", idx + 1);
 							bValue = true;
 						}
 						else 
@@ -4204,13 +4187,11 @@ namespace RsnKChk
 								sKei = Convert.ToInt16(sData);
 								if (sKei < 400 || sKei > 419) 
 								{	// 用途地区ｺｰﾄﾞ400～419
-									strEdit = String.Format("{0}", idx + 1);
 									bValue = true;
 								}
 							}
 							catch (Exception) 
 							{
-								strEdit = String.Format("{0}", idx + 1); 
 								bValue = true;
 							}
 						}
