@@ -68,7 +68,7 @@ namespace MapShape
             // negative counts.
             m_alParts=new ArrayList();
 
-            int i,NumParts,nParts,nParts1,v,nVCnt;
+            int i,NumParts,nParts,nParts1,nVCnt;
             int[] pPartsIndex;
             DPoint[] pPartsPoints;
 
@@ -85,8 +85,6 @@ namespace MapShape
                 // instead of a failed allocation.
                 if(nVCnt < 0 || NumParts < 0)
                 {
-                    nVCnt = 0;
-                    NumParts = 0;
                     return;
                 }
                 // Each part index takes 4 bytes and each point 16 (two doubles); checking against
@@ -115,7 +113,6 @@ namespace MapShape
             {
                 throw err;
             }
-            v=0;
 
             // Part i covers points from its start index up to the next part's start; the last part
             // runs to the end of the point array. Starts {0, 5} with 8 points give parts of 5 and
@@ -154,7 +151,6 @@ namespace MapShape
                     DPoint pt=new DPoint(pPartsPoints[nParts].X,pPartsPoints[nParts].Y);
 
                     pts.PartsData.Add(pt);
-                    v++;
                 }
                 // 附加部分图形到图形存储数组中
                 m_alParts.Add(pts);

@@ -110,7 +110,6 @@ namespace MapShape
                     // ShapePoints and ShapePolygons expect.
                     idx = new ShpIndex(Func.BigtoLittle(br.ReadInt32()), Func.BigtoLittle(br.ReadInt32()));
                     m_al.Add(idx);
-                    idx = null;
                 }
                 catch(Exception err)
                 {
