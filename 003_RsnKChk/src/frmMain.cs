@@ -1510,9 +1510,9 @@ namespace RsnKChk
 			int		nValue;
 			int		nErr = 0;
 
-			double internalValue;
-			string internalFieldname = null;
-			bool internalResult = false;
+			double dValue;
+			string strField = null;
+			bool bError = false;
 
 			bUpdate = false;
 
@@ -1564,42 +1564,42 @@ namespace RsnKChk
 				{
 					// ANG is checked only in ROSN_SYM and ROSN_ANN. An empty or null angle is
 					// accepted.
-					internalFieldname = "ANG";
+					strField = "ANG";
 					strTmp = "";
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strTmp = dt.Rows[idx][internalFieldname].ToString();
+							strTmp = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(strTmp))
 						{
-							if (Double.TryParse(strTmp, out internalValue))
+							if (Double.TryParse(strTmp, out dValue))
 							{
 								// The range is half open. Example: 359.9 passes, while 360 and -1
 								// fail. Double.TryParse uses the current culture.
-								if (!(internalValue >= 0 && internalValue < 360)) internalResult = true;
+								if (!(dValue >= 0 && dValue < 360)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
 							if (bRepair)
 							{
 								// Repair writes 0 and logs the old text. The row still adds to
 								// nErr.
-								dt.Rows[idx][internalFieldname] = 0;
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒0)", strFile, (idx + 1).ToString(), internalFieldname, strTmp));
+								dt.Rows[idx][strField] = 0;
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒0)", strFile, (idx + 1).ToString(), strField, strTmp));
 								nErr++;
 								bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 							}
 							else
 							{
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上360未満の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上360未満の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 								nErr++;
 							}
 						}
@@ -1610,38 +1610,38 @@ namespace RsnKChk
 				{
 					// POINT is checked only in ROSN_ANN and must be a whole number 1–9. Repair
 					// writes 5.
-					internalFieldname = "POINT";
+					strField = "POINT";
 					strTmp = "";
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strTmp = dt.Rows[idx][internalFieldname].ToString();
+							strTmp = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(strTmp))
 						{
 							if (int.TryParse(strTmp, out nValue))
 							{
-								if (nValue < 1 || nValue > 9) internalResult = true;
+								if (nValue < 1 || nValue > 9) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
 							if (bRepair)
 							{
-								dt.Rows[idx][internalFieldname] = 5;
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒5)", strFile, (idx + 1).ToString(), internalFieldname, strTmp));
+								dt.Rows[idx][strField] = 5;
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒5)", strFile, (idx + 1).ToString(), strField, strTmp));
 								nErr++;
 								bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 							}
 							else
 							{
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～9の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～9の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 								nErr++;
 							}
 						}
@@ -1649,122 +1649,122 @@ namespace RsnKChk
 				}
 
 				//データ項目「ROSEN_K:価格(1000倍値)」
-				internalFieldname = "ROSEN_K";
+				strField = "ROSEN_K";
 				// ROSEN_K is required to be non-empty when the column exists, and must be a whole
 				// number above 0. It is never repaired.
 				strTmp = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						strTmp = dt.Rows[idx][internalFieldname].ToString();
+						strTmp = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(strTmp))
 					{
-						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), internalFieldname));
+						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), strField));
 						nErr++;
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						if (int.TryParse(strTmp, out nValue))
 						{
-							if (nValue <= 0) internalResult = true;
+							if (nValue <= 0) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0より大きい数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0より大きい数値ではありません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 					}
 				}
 				//データ項目「GAIRO_F:主要な街路フラグ」
-				internalFieldname = "GAIRO_F";
+				strField = "GAIRO_F";
 				strTmp = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						strTmp = dt.Rows[idx][internalFieldname].ToString();
+						strTmp = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(strTmp))
 					{
-						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), internalFieldname));
+						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), strField));
 						nErr++;
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						if (int.TryParse(strTmp, out nValue))
 						{
-							if (nValue < 1 || nValue > 2) internalResult = true;
+							if (nValue < 1 || nValue > 2) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
 							if (bRepair)
 							{
 								// GAIRO_F must be 1 or 2. Repair blanks the value instead of
 								// choosing one.
-								dt.Rows[idx][internalFieldname] = "";
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒)", strFile, (idx + 1).ToString(), internalFieldname, strTmp));
+								dt.Rows[idx][strField] = "";
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒)", strFile, (idx + 1).ToString(), strField, strTmp));
 								nErr++;
 								bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 							}
 							else
 							{
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～2の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～2の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 								nErr++;
 							}
 						}
 					}
 				}
 				//データ項目「YOUTO:用途地区」
-				internalFieldname = "YOUTO";
+				strField = "YOUTO";
 				strTmp = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						strTmp = dt.Rows[idx][internalFieldname].ToString();
+						strTmp = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(strTmp))
 					{
-						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), internalFieldname));
+						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), strField));
 						nErr++;
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						if (int.TryParse(strTmp, out nValue))
 						{
 							// YOUTO must be a whole number 400–419. Example: 400 and 419 pass, 420
 							// fails. Repair blanks it.
-							if (nValue < 400 || nValue > 419) internalResult = true;
+							if (nValue < 400 || nValue > 419) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
 							if (bRepair)
 							{
-								dt.Rows[idx][internalFieldname] = "";
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒)", strFile, (idx + 1).ToString(), internalFieldname, strTmp));
+								dt.Rows[idx][strField] = "";
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒)", strFile, (idx + 1).ToString(), strField, strTmp));
 								nErr++;
 								bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 							}
 							else
 							{
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が400～419の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が400～419の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 								nErr++;
 							}
 						}
@@ -1775,75 +1775,75 @@ namespace RsnKChk
 				{
 					// The JITEN checks run only when all three columns exist. Each non-empty value
 					// must lie from 0 to 1 inclusive, and these are never repaired.
-					internalFieldname = "JITEN_1";
+					strField = "JITEN_1";
 					strTmp = null;
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						strTmp = dt.Rows[idx][internalFieldname].ToString();
+						strTmp = dt.Rows[idx][strField].ToString();
 					}
-					internalResult = false;
+					bError = false;
 					if (!String.IsNullOrEmpty(strTmp))
 					{
-						if (Double.TryParse(strTmp, out internalValue))
+						if (Double.TryParse(strTmp, out dValue))
 						{
-							if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+							if (!(dValue >= 0 && dValue <= 1)) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
 					}
-					if (internalResult)
+					if (bError)
 					{
-						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 						nErr++;
 					}
 
-					internalFieldname = "JITEN_2";
+					strField = "JITEN_2";
 					strTmp = null;
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						strTmp = dt.Rows[idx][internalFieldname].ToString();
+						strTmp = dt.Rows[idx][strField].ToString();
 					}
-					internalResult = false;
+					bError = false;
 					if (!String.IsNullOrEmpty(strTmp))
 					{
-						if (Double.TryParse(strTmp, out internalValue))
+						if (Double.TryParse(strTmp, out dValue))
 						{
-							if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+							if (!(dValue >= 0 && dValue <= 1)) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
 					}
-					if (internalResult)
+					if (bError)
 					{
-						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 						nErr++;
 					}
 
-					internalFieldname = "JITEN_3";
+					strField = "JITEN_3";
 					strTmp = null;
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						strTmp = dt.Rows[idx][internalFieldname].ToString();
+						strTmp = dt.Rows[idx][strField].ToString();
 					}
-					internalResult = false;
+					bError = false;
 					if (!String.IsNullOrEmpty(strTmp))
 					{
-						if (Double.TryParse(strTmp, out internalValue))
+						if (Double.TryParse(strTmp, out dValue))
 						{
-							if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+							if (!(dValue >= 0 && dValue <= 1)) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
 					}
-					if (internalResult)
+					if (bError)
 					{
-						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+						WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 						nErr++;
 					}
 
@@ -1884,9 +1884,9 @@ namespace RsnKChk
 			string		strEdit;
 			int			nValue;
 
-			double internalValue;
-			string internalFieldname = null;
-			bool internalResult = false;
+			double dValue;
+			string strField = null;
+			bool bError = false;
 
 			int nErr = 0;
 
@@ -1932,38 +1932,38 @@ namespace RsnKChk
 					{
 						// ANG is checked in both HYOJ_SYM and HYOJ_ANN; POINT is checked only in
 						// HYOJ_ANN.
-						internalFieldname = "ANG";
+						strField = "ANG";
 						strValue = "";
-						if (dt.Columns.Contains(internalFieldname))
+						if (dt.Columns.Contains(strField))
 						{
-							if (!dt.Rows[idx].IsNull(internalFieldname))
+							if (!dt.Rows[idx].IsNull(strField))
 							{
-								strValue = dt.Rows[idx][internalFieldname].ToString();
+								strValue = dt.Rows[idx][strField].ToString();
 							}
-							internalResult = false;
+							bError = false;
 							if (!String.IsNullOrEmpty(strValue))
 							{
-								if (Double.TryParse(strValue, out internalValue))
+								if (Double.TryParse(strValue, out dValue))
 								{
-									if (!(internalValue >= 0 && internalValue < 360)) internalResult = true;
+									if (!(dValue >= 0 && dValue < 360)) bError = true;
 								}
 								else
 								{
-									internalResult = true;
+									bError = true;
 								}
 							}
-							if (internalResult)
+							if (bError)
 							{
 								if (bRepair)
 								{
-									dt.Rows[idx][internalFieldname] = 0;
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒0)", strFile, (idx + 1).ToString(), internalFieldname, strValue));
+									dt.Rows[idx][strField] = 0;
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒0)", strFile, (idx + 1).ToString(), strField, strValue));
 									nErr++;
 									bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 								}
 								else
 								{
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上360未満の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上360未満の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 									nErr++;
 								}
 							}
@@ -1972,38 +1972,38 @@ namespace RsnKChk
 					//データ項目「POINT:文字の基準位置」
 					if (strFile.ToUpper() == "HYOJ_ANN.DBF")
 					{
-						internalFieldname = "POINT";
+						strField = "POINT";
 						strValue = "";
-						if (dt.Columns.Contains(internalFieldname))
+						if (dt.Columns.Contains(strField))
 						{
-							if (!dt.Rows[idx].IsNull(internalFieldname))
+							if (!dt.Rows[idx].IsNull(strField))
 							{
-								strValue = dt.Rows[idx][internalFieldname].ToString();
+								strValue = dt.Rows[idx][strField].ToString();
 							}
-							internalResult = false;
+							bError = false;
 							if (!String.IsNullOrEmpty(strValue))
 							{
 								if (int.TryParse(strValue, out nValue))
 								{
-									if (nValue < 1 || nValue > 9) internalResult = true;
+									if (nValue < 1 || nValue > 9) bError = true;
 								}
 								else
 								{
-									internalResult = true;
+									bError = true;
 								}
 							}
-							if (internalResult)
+							if (bError)
 							{
 								if (bRepair)
 								{
-									dt.Rows[idx][internalFieldname] = 5;
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒5)", strFile, (idx + 1).ToString(), internalFieldname, strValue));
+									dt.Rows[idx][strField] = 5;
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒5)", strFile, (idx + 1).ToString(), strField, strValue));
 									nErr++;
 									bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 								}
 								else
 								{
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～9の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～9の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 									nErr++;
 								}
 							}
@@ -2011,133 +2011,133 @@ namespace RsnKChk
 					}
 
 					//データ項目「H_SYMBOL:価格(1000倍値)」
-					internalFieldname = "HYOTA_K";
+					strField = "HYOTA_K";
 					strValue = null;
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
 						if (String.IsNullOrEmpty(strValue))
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 						else
 						{
-							internalResult = false;
+							bError = false;
 							if (int.TryParse(strValue, out nValue))
 							{
-								if (nValue <= 0) internalResult = true;
+								if (nValue <= 0) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
-							if (internalResult)
+							if (bError)
 							{
-								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0より大きい数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+								WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0より大きい数値ではありません。", strFile, (idx + 1).ToString(), strField));
 								nErr++;
 							}
 						}
 					}
 					//データ項目「SYOZAI:所在」
-					internalFieldname = "SYOZAI";
+					strField = "SYOZAI";
 					// SYOZAI only has to be non-empty; its content is not checked.
 					strValue = null;
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
 						if (String.IsNullOrEmpty(strValue))
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 					}
 					//データ項目「H_FLAG:標準宅地フラグ」
-					internalFieldname = "HYOTK_F";
+					strField = "HYOTK_F";
 					strValue = null;
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
 						if (String.IsNullOrEmpty(strValue))
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 						else
 						{
-							internalResult = false;
+							bError = false;
 							if (int.TryParse(strValue, out nValue))
 							{
 								// HYOTK_F must be 1 or 2. Repair blanks it.
-								if (nValue < 1 || nValue > 2) internalResult = true;
+								if (nValue < 1 || nValue > 2) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
-							if (internalResult)
+							if (bError)
 							{
 								if (bRepair)
 								{
-									dt.Rows[idx][internalFieldname] = "";
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒)", strFile, (idx + 1).ToString(), internalFieldname, strValue));
+									dt.Rows[idx][strField] = "";
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒)", strFile, (idx + 1).ToString(), strField, strValue));
 									nErr++;
 									bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 								}
 								else
 								{
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～2の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～2の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 									nErr++;
 								}
 							}
 						}
 					}
 					//データ項目「YOUTO:用途地区」
-					internalFieldname = "YOUTO";
+					strField = "YOUTO";
 					strValue = null;
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
 						if (String.IsNullOrEmpty(strValue))
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が入っていません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 						else
 						{
-							internalResult = false;
+							bError = false;
 							if (int.TryParse(strValue, out nValue))
 							{
-								if (nValue < 400 || nValue > 419) internalResult = true;
+								if (nValue < 400 || nValue > 419) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
-							if (internalResult)
+							if (bError)
 							{
 								if (bRepair)
 								{
-									dt.Rows[idx][internalFieldname] = "";
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒)", strFile, (idx + 1).ToString(), internalFieldname, strValue));
+									dt.Rows[idx][strField] = "";
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒)", strFile, (idx + 1).ToString(), strField, strValue));
 									nErr++;
 									bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 								}
 								else
 								{
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が400～419の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が400～419の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 									nErr++;
 								}
 							}
@@ -2146,75 +2146,75 @@ namespace RsnKChk
 					//データ項目「JITEN_1、JITEN_2、JITEN_3」
 					if (dt.Columns.Contains("JITEN_1") && dt.Columns.Contains("JITEN_2") && dt.Columns.Contains("JITEN_3"))
 					{
-						internalFieldname = "JITEN_1";
+						strField = "JITEN_1";
 						strValue = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(strValue))
 						{
-							if (Double.TryParse(strValue, out internalValue))
+							if (Double.TryParse(strValue, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+								if (!(dValue >= 0 && dValue <= 1)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 
-						internalFieldname = "JITEN_2";
+						strField = "JITEN_2";
 						strValue = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(strValue))
 						{
-							if (Double.TryParse(strValue, out internalValue))
+							if (Double.TryParse(strValue, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+								if (!(dValue >= 0 && dValue <= 1)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 
-						internalFieldname = "JITEN_3";
+						strField = "JITEN_3";
 						strValue = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(strValue))
 						{
-							if (Double.TryParse(strValue, out internalValue))
+							if (Double.TryParse(strValue, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+								if (!(dValue >= 0 && dValue <= 1)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 
@@ -2256,9 +2256,9 @@ namespace RsnKChk
 			string		strEdit;
 			int			nValue;
 
-			double internalValue;
-			string internalFieldname = null;
-			bool internalResult = false;
+			double dValue;
+			string strField = null;
+			bool bError = false;
 
 			int nErr = 0;
 
@@ -2375,38 +2375,38 @@ namespace RsnKChk
 					//データ項目「JV_ANG：文字の回転角度」
 					if (strFile.ToUpper() == "JYOU_ANN.DBF") 
 					{
-						internalFieldname = "ANG";
+						strField = "ANG";
 						strValue = "";
-						if (dt.Columns.Contains(internalFieldname))
+						if (dt.Columns.Contains(strField))
 						{
-							if (!dt.Rows[idx].IsNull(internalFieldname))
+							if (!dt.Rows[idx].IsNull(strField))
 							{
-								strValue = dt.Rows[idx][internalFieldname].ToString();
+								strValue = dt.Rows[idx][strField].ToString();
 							}
-							internalResult = false;
+							bError = false;
 							if (!String.IsNullOrEmpty(strValue))
 							{
-								if (Double.TryParse(strValue, out internalValue))
+								if (Double.TryParse(strValue, out dValue))
 								{
-									if (!(internalValue >= 0 && internalValue < 360)) internalResult = true;
+									if (!(dValue >= 0 && dValue < 360)) bError = true;
 								}
 								else
 								{
-									internalResult = true;
+									bError = true;
 								}
 							}
-							if (internalResult)
+							if (bError)
 							{
 								if (bRepair)
 								{
-									dt.Rows[idx][internalFieldname] = 0;
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒0)", strFile, (idx + 1).ToString(), internalFieldname, strValue));
+									dt.Rows[idx][strField] = 0;
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒0)", strFile, (idx + 1).ToString(), strField, strValue));
 									nErr++;
 									bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 								}
 								else
 								{
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上360未満の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上360未満の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 									nErr++;
 								}
 							}
@@ -2415,38 +2415,38 @@ namespace RsnKChk
 					//データ項目「POINT:文字の基準位置」
 					if (strFile.ToUpper() == "JYOU_ANN.DBF")
 					{
-						internalFieldname = "POINT";
+						strField = "POINT";
 						strValue = "";
-						if (dt.Columns.Contains(internalFieldname))
+						if (dt.Columns.Contains(strField))
 						{
-							if (!dt.Rows[idx].IsNull(internalFieldname))
+							if (!dt.Rows[idx].IsNull(strField))
 							{
-								strValue = dt.Rows[idx][internalFieldname].ToString();
+								strValue = dt.Rows[idx][strField].ToString();
 							}
-							internalResult = false;
+							bError = false;
 							if (!String.IsNullOrEmpty(strValue))
 							{
 								if (int.TryParse(strValue, out nValue))
 								{
-									if (nValue < 1 || nValue > 9) internalResult = true;
+									if (nValue < 1 || nValue > 9) bError = true;
 								}
 								else
 								{
-									internalResult = true;
+									bError = true;
 								}
 							}
-							if (internalResult)
+							if (bError)
 							{
 								if (bRepair)
 								{
-									dt.Rows[idx][internalFieldname] = 5;
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒5)", strFile, (idx + 1).ToString(), internalFieldname, strValue));
+									dt.Rows[idx][strField] = 5;
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値を修正しました。({3}⇒5)", strFile, (idx + 1).ToString(), strField, strValue));
 									nErr++;
 									bUpdate = true; // 自動修正した時にはＤＢを閉じる前に上書きセーブが必要
 								}
 								else
 								{
-									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～9の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が1～9の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 									nErr++;
 								}
 							}
@@ -2455,75 +2455,75 @@ namespace RsnKChk
 					//データ項目「JITEN_1、JITEN_2、JITEN_3」
 					if (dt.Columns.Contains("JITEN_1") && dt.Columns.Contains("JITEN_2") && dt.Columns.Contains("JITEN_3"))
 					{
-						internalFieldname = "JITEN_1";
+						strField = "JITEN_1";
 						strValue = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(strValue))
 						{
-							if (Double.TryParse(strValue, out internalValue))
+							if (Double.TryParse(strValue, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+								if (!(dValue >= 0 && dValue <= 1)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 
-						internalFieldname = "JITEN_2";
+						strField = "JITEN_2";
 						strValue = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(strValue))
 						{
-							if (Double.TryParse(strValue, out internalValue))
+							if (Double.TryParse(strValue, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+								if (!(dValue >= 0 && dValue <= 1)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 
-						internalFieldname = "JITEN_3";
+						strField = "JITEN_3";
 						strValue = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							strValue = dt.Rows[idx][internalFieldname].ToString();
+							strValue = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(strValue))
 						{
-							if (Double.TryParse(strValue, out internalValue))
+							if (Double.TryParse(strValue, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue <= 1)) internalResult = true;
+								if (!(dValue >= 0 && dValue <= 1)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), internalFieldname));
+							WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が0以上1以下の数値ではありません。", strFile, (idx + 1).ToString(), strField));
 							nErr++;
 						}
 
@@ -3235,9 +3235,9 @@ namespace RsnKChk
 			int		nValue;			
 			int		nErr = 0;
 
-			double internalValue;
-			string internalFieldname = null;
-			bool internalResult = false;
+			double dValue;
+			string strField = null;
+			bool bError = false;
 			string recInfo = null;
 			string strRosenK;
 			// CheckList works as a set of CSV lines already written for this one table. Identical
@@ -3281,29 +3281,29 @@ namespace RsnKChk
 				//データ項目「ROSN_S：文字の回転角度」
 				if (strFile.ToUpper() == "ROSN_SYM.DBF" || strFile.ToUpper() == "ROSN_ANN.DBF") 
 				{
-					internalFieldname = "ANG";
+					strField = "ANG";
 					recInfo = "";
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue < 360)) internalResult = true;
+								if (!(dValue >= 0 && dValue < 360)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = 0;
+							dt.Rows[idx][strField] = 0;
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName +","+ strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N)," + strRosenK + ",文字の回転角度(ANG)," + String.Format("値を修正しました。({0}⇒0)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -3322,15 +3322,15 @@ namespace RsnKChk
 				//データ項目「POINT:文字の基準位置」
 				if (strFile.ToUpper() == "ROSN_ANN.DBF")
 				{
-					internalFieldname = "POINT";
+					strField = "POINT";
 					recInfo = "";
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
 							//2019.07.18:1～9の数値で無い場合は5を入れる
@@ -3342,11 +3342,11 @@ namespace RsnKChk
 							{
 								if (nValue >= 1 && nValue <= 9) bRet = true;
 							}
-							if (!bRet) internalResult = true;
+							if (!bRet) bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = 5;
+							dt.Rows[idx][strField] = 5;
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName +","+ strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N)," + strRosenK + ",文字の基準位置(POINT)," + String.Format("値を修正しました。({0}⇒5)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -3361,13 +3361,13 @@ namespace RsnKChk
 				}
 
 				//データ項目「ROSEN_K:価格(1000倍値)」
-				internalFieldname = "ROSEN_K";
+				strField = "ROSEN_K";
 				recInfo = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(recInfo))
 					{
@@ -3382,18 +3382,18 @@ namespace RsnKChk
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						// ROSEN_K is only reported, never repaired. int.TryParse rejects decimals,
 						// so "1500.5" counts as out of range the same way "0" or "-3" does.
 						if (int.TryParse(recInfo, out nValue))
 						{
-							if (nValue <= 0) internalResult = true;
+							if (nValue <= 0) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName +"," + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N)," + strRosenK + ",価格(ROSEN K)," + String.Format("値が正常範囲外です。({0})", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
@@ -3407,13 +3407,13 @@ namespace RsnKChk
 					}
 				}
 				//データ項目「GAIRO_F:主要な街路フラグ」
-				internalFieldname = "GAIRO_F";
+				strField = "GAIRO_F";
 				recInfo = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(recInfo))
 					{
@@ -3428,21 +3428,21 @@ namespace RsnKChk
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						if (int.TryParse(recInfo, out nValue))
 						{
-							if (nValue < 1 || nValue > 2) internalResult = true;
+							if (nValue < 1 || nValue > 2) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
 							// GAIRO_F is repaired by blanking it, not by guessing a value. An
 							// empty GAIRO_F met on a later run is reported as empty instead of
 							// repaired.
-							dt.Rows[idx][internalFieldname] = "";
+							dt.Rows[idx][strField] = "";
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N)," + strRosenK + ",主要な街路フラグ(GAIRO_F)," + String.Format("値を修正しました。({0}⇒)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -3456,13 +3456,13 @@ namespace RsnKChk
 					}
 				}
 				//データ項目「YOUTO:用途地区」
-				internalFieldname = "YOUTO";
+				strField = "YOUTO";
 				recInfo = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(recInfo))
 					{
@@ -3477,18 +3477,18 @@ namespace RsnKChk
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						if (int.TryParse(recInfo, out nValue))
 						{
-							if (nValue < 400 || nValue > 419) internalResult = true;
+							if (nValue < 400 || nValue > 419) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = "";
+							dt.Rows[idx][strField] = "";
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName +","+strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N)," + strRosenK + ",用途地区区分(YOUTO)," + String.Format("値を修正しました。({0}⇒)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -3508,27 +3508,27 @@ namespace RsnKChk
 					bool bResult2 = false;
 					bool bResult3 = false;
 
-					internalFieldname = "JITEN_1";
+					strField = "JITEN_1";
 					recInfo = null;
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
-					internalResult = false;
+					bError = false;
 					if (!String.IsNullOrEmpty(recInfo))
 					{
-						if (Double.TryParse(recInfo, out internalValue))
+						if (Double.TryParse(recInfo, out dValue))
 						{
 							//値が正常の範囲でない場合にエラー出力
 							//99999の時はエラーとしない
-							if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+							if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
 					}
-					if (internalResult)
+					if (bError)
 					{
 						recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N)," + strRosenK + ",時点修正率1(JITEN_1)," + String.Format("値が正常範囲外です。({0})", recInfo);
 						if (!CheckList.ContainsKey(recInfo))
@@ -3539,7 +3539,7 @@ namespace RsnKChk
 							CheckList.Add(recInfo, recInfo);
 						}
 					}
-					bResult1 = internalResult;
+					bResult1 = bError;
 
 					//2012.3.7修正
 					//3択式へのバージョンアップに伴い、JITEN_2はNULLも許容する様仕様変更
@@ -3548,27 +3548,27 @@ namespace RsnKChk
 						// JITEN_2 is judged only when m_Jiten is 2 or more, and JITEN_3 only when
 						// it is 3. With m_Jiten 1, only JITEN_1 is checked and no ordering check
 						// runs.
-						internalFieldname = "JITEN_2";
+						strField = "JITEN_2";
 						recInfo = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
 								//値が正常の範囲でない場合にエラー出力
 								//99999の時はエラーとしない
-								if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+								if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N)," + strRosenK + ",時点修正率2(JITEN_2)," + String.Format("値が正常範囲外です。({0})", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
@@ -3579,34 +3579,34 @@ namespace RsnKChk
 								CheckList.Add(recInfo, recInfo);
 							}
 						}
-						bResult2 = internalResult;
+						bResult2 = bError;
 					}
 
 					//2012.3.7修正
 					//3択式へのバージョンアップに伴い、JITEN_3はNULLも許容する様仕様変更
 					if (this.m_Jiten >= 3)
 					{
-						internalFieldname = "JITEN_3";
+						strField = "JITEN_3";
 						recInfo = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
 								//値が正常の範囲でない場合にエラー出力
 								//99999の時はエラーとしない
-								if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+								if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",路線価線,路線価番号(ROSEN_N)," + strRosenK + ",時点修正率3(JITEN_3)," + String.Format("値が正常範囲外です。({0})", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
@@ -3617,7 +3617,7 @@ namespace RsnKChk
 								CheckList.Add(recInfo, recInfo);
 							}
 						}
-						bResult3 = internalResult;
+						bResult3 = bError;
 					}
 
 					//数値としての関連スコアチェック
@@ -3668,9 +3668,9 @@ namespace RsnKChk
 			int			idx;
 			int			nValue;
 
-			double internalValue;
-			string internalFieldname = null;
-			bool internalResult = false;
+			double dValue;
+			string strField = null;
+			bool bError = false;
 
 			int nErr = 0;
 			string recInfo = null;
@@ -3719,29 +3719,29 @@ namespace RsnKChk
 				//データ項目「HYOJ_S:文字の回転角度」
 				if (strFile.ToUpper() == "HYOJ_SYM.DBF" || strFile.ToUpper() == "HYOJ_ANN.DBF") 
 				{
-					internalFieldname = "ANG";
+					strField = "ANG";
 					recInfo = "";
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue < 360)) internalResult = true;
+								if (!(dValue >= 0 && dValue < 360)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = 0;
+							dt.Rows[idx][strField] = 0;
 							// Lines in this method label the record number as HYOTK_K, although
 							// the value comes from HYOTK_N.
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K)," + strHyojunK + ",文字の回転角度(ANG)," + String.Format("値を修正しました。({0}⇒0)", recInfo);
@@ -3759,15 +3759,15 @@ namespace RsnKChk
 				//データ項目「POINT:文字の基準位置」
 				if (strFile.ToUpper() == "HYOJ_ANN.DBF")
 				{
-					internalFieldname = "POINT";
+					strField = "POINT";
 					recInfo = "";
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
 							//2019.07.18:1～9の数値で無い場合は5を入れる
@@ -3776,11 +3776,11 @@ namespace RsnKChk
 							{
 								if (nValue >= 1 && nValue <= 9) bRet = true;
 							}
-							if (!bRet) internalResult = true;
+							if (!bRet) bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = 5;
+							dt.Rows[idx][strField] = 5;
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K)," + strHyojunK + ",文字の基準位置(POINT)," + String.Format("値を修正しました。({0}⇒5)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -3795,13 +3795,13 @@ namespace RsnKChk
 				}
 
 				//データ項目「H_SYMBOL:価格(1000倍値)」
-				internalFieldname = "HYOTA_K";
+				strField = "HYOTA_K";
 				recInfo = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(recInfo))
 					{
@@ -3816,16 +3816,16 @@ namespace RsnKChk
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						if (int.TryParse(recInfo, out nValue))
 						{
-							if (nValue <= 0) internalResult = true;
+							if (nValue <= 0) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName +","+ strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K)," + strHyojunK + ",価格(HYOTA K)," + String.Format("値が正常範囲外です。({0})", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
@@ -3839,13 +3839,13 @@ namespace RsnKChk
 					}
 				}
 				//データ項目「SYOZAI:所在」
-				internalFieldname = "SYOZAI";
+				strField = "SYOZAI";
 				recInfo = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(recInfo))
 					{
@@ -3860,13 +3860,13 @@ namespace RsnKChk
 					}
 				}
 				//データ項目「H_FLAG:標準宅地フラグ」
-				internalFieldname = "HYOTK_F";
+				strField = "HYOTK_F";
 				recInfo = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(recInfo))
 					{
@@ -3881,18 +3881,18 @@ namespace RsnKChk
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						if (int.TryParse(recInfo, out nValue))
 						{
-							if (nValue < 1 || nValue > 2) internalResult = true;
+							if (nValue < 1 || nValue > 2) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = "";
+							dt.Rows[idx][strField] = "";
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName +","+ strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K)," + strHyojunK + ",標準宅地フラグ(HYOTK_F)," + String.Format("値を修正しました。({0}⇒)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -3906,13 +3906,13 @@ namespace RsnKChk
 					}
 				}
 				//データ項目「YOUTO:用途地区」
-				internalFieldname = "YOUTO";
+				strField = "YOUTO";
 				recInfo = null;
-				if (dt.Columns.Contains(internalFieldname))
+				if (dt.Columns.Contains(strField))
 				{
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
 					if (String.IsNullOrEmpty(recInfo))
 					{
@@ -3927,18 +3927,18 @@ namespace RsnKChk
 					}
 					else
 					{
-						internalResult = false;
+						bError = false;
 						if (int.TryParse(recInfo, out nValue))
 						{
-							if (nValue < 400 || nValue > 419) internalResult = true;
+							if (nValue < 400 || nValue > 419) bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = "";
+							dt.Rows[idx][strField] = "";
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K)," + strHyojunK + ",用途地区区分(YOUTO)," + String.Format("値を修正しました。({0}⇒)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -3958,27 +3958,27 @@ namespace RsnKChk
 					bool bResult2 = false;
 					bool bResult3 = false;
 
-					internalFieldname = "JITEN_1";
+					strField = "JITEN_1";
 					recInfo = null;
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
-					internalResult = false;
+					bError = false;
 					if (!String.IsNullOrEmpty(recInfo))
 					{
-						if (Double.TryParse(recInfo, out internalValue))
+						if (Double.TryParse(recInfo, out dValue))
 						{
 							//値が正常の範囲でない場合にエラー出力
 							//99999の時はエラーとしない
-							if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+							if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
 					}
-					if (internalResult)
+					if (bError)
 					{
 						recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K)," + strHyojunK + ",時点修正率1(JITEN_1)," + String.Format("値が正常範囲外です。({0})", recInfo);
 						if (!CheckList.ContainsKey(recInfo))
@@ -3989,33 +3989,33 @@ namespace RsnKChk
 							CheckList.Add(recInfo, recInfo);
 						}
 					}
-					bResult1 = internalResult;
+					bResult1 = bError;
 
 					//2012.3.7修正
 					//3択式へのバージョンアップに伴い、JITEN_2はNULLも許容する様仕様変更
 					if (this.m_Jiten >= 2)
 					{
-						internalFieldname = "JITEN_2";
+						strField = "JITEN_2";
 						recInfo = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
 								//値が正常の範囲でない場合にエラー出力
 								//99999の時はエラーとしない
-								if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+								if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K)," + strHyojunK + ",時点修正率2(JITEN_2)," + String.Format("値が正常範囲外です。({0})", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
@@ -4026,34 +4026,34 @@ namespace RsnKChk
 								CheckList.Add(recInfo, recInfo);
 							}
 						}
-						bResult2 = internalResult;
+						bResult2 = bError;
 					}
 
 					//2012.3.7修正
 					//3択式へのバージョンアップに伴い、JITEN_3はNULLも許容する様仕様変更
 					if (this.m_Jiten >= 3)
 					{
-						internalFieldname = "JITEN_3";
+						strField = "JITEN_3";
 						recInfo = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
 								//値が正常の範囲でない場合にエラー出力
 								//99999の時はエラーとしない
-								if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+								if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName +","+ strFile.ToUpper() + ",標準宅地,標準宅地番号(HYOTK_K)," + strHyojunK + ",時点修正率3(JITEN_3)," + String.Format("値が正常範囲外です。({0})", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
@@ -4064,7 +4064,7 @@ namespace RsnKChk
 								CheckList.Add(recInfo, recInfo);
 							}
 						}
-						bResult3 = internalResult;
+						bResult3 = bError;
 					}
 
 					//数値としての関連スコアチェック
@@ -4114,9 +4114,9 @@ namespace RsnKChk
 			short		sKei;
 			int			nValue;
 
-			double internalValue;
-			string internalFieldname = null;
-			bool internalResult = false;
+			double dValue;
+			string strField = null;
+			bool bError = false;
 
 			int nErr = 0;
 			string recInfo = null;
@@ -4221,29 +4221,29 @@ namespace RsnKChk
 				//データ項目「JV_ANG：文字の回転角度」
 				if (strFile.ToUpper() == "JYOU_ANN.DBF") 
 				{
-					internalFieldname = "ANG";
+					strField = "ANG";
 					recInfo = "";
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
-								if (!(internalValue >= 0 && internalValue < 360)) internalResult = true;
+								if (!(dValue >= 0 && dValue < 360)) bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = 0;
+							dt.Rows[idx][strField] = 0;
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO)," + jyoukeiko + ",文字の回転角度(ANG)," + String.Format("値を修正しました。({0}⇒0)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -4258,15 +4258,15 @@ namespace RsnKChk
 				}
 				//データ項目「POINT:文字の基準位置」
 				if (strFile.ToUpper() == "JYOU_ANN.DBF") {
-					internalFieldname = "POINT";
+					strField = "POINT";
 					recInfo = "";
-					if (dt.Columns.Contains(internalFieldname))
+					if (dt.Columns.Contains(strField))
 					{
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
 							//2019.07.18:1～9の数値で無い場合は5を入れる
@@ -4275,11 +4275,11 @@ namespace RsnKChk
 							{
 								if (nValue >= 1 && nValue <= 9) bRet = true;
 							}
-							if (!bRet) internalResult = true;
+							if (!bRet) bError = true;
 						}
-						if (internalResult)
+						if (bError)
 						{
-							dt.Rows[idx][internalFieldname] = 5;
+							dt.Rows[idx][strField] = 5;
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO)," + jyoukeiko + ",文字の基準位置(POINT)," + String.Format("値を修正しました。({0}⇒5)", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
 							{
@@ -4299,27 +4299,27 @@ namespace RsnKChk
 					bool bResult2 = false;
 					bool bResult3 = false;
 
-					internalFieldname = "JITEN_1";
+					strField = "JITEN_1";
 					recInfo = null;
-					if (!dt.Rows[idx].IsNull(internalFieldname))
+					if (!dt.Rows[idx].IsNull(strField))
 					{
-						recInfo = dt.Rows[idx][internalFieldname].ToString();
+						recInfo = dt.Rows[idx][strField].ToString();
 					}
-					internalResult = false;
+					bError = false;
 					if (!String.IsNullOrEmpty(recInfo))
 					{
-						if (Double.TryParse(recInfo, out internalValue))
+						if (Double.TryParse(recInfo, out dValue))
 						{
 							//値が正常の範囲でない場合にエラー出力
 							//99999の時はエラーとしない
-							if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+							if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 						}
 						else
 						{
-							internalResult = true;
+							bError = true;
 						}
 					}
-					if (internalResult)
+					if (bError)
 					{
 						recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO)," + jyoukeiko + ",時点修正率1(JITEN_1)," + String.Format("値が正常範囲外です。({0})", recInfo);
 						if (!CheckList.ContainsKey(recInfo))
@@ -4330,33 +4330,33 @@ namespace RsnKChk
 							CheckList.Add(recInfo, recInfo);
 						}
 					}
-					bResult1 = internalResult;
+					bResult1 = bError;
 
 					//2012.3.7修正
 					//3択式へのバージョンアップに伴い、JITEN_2はNULLも許容する様仕様変更
 					if (this.m_Jiten >= 2)
 					{
-						internalFieldname = "JITEN_2";
+						strField = "JITEN_2";
 						recInfo = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
 								//値が正常の範囲でない場合にエラー出力
 								//99999の時はエラーとしない
-								if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+								if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO)," + jyoukeiko + ",時点修正率2(JITEN_2)," + String.Format("値が正常範囲外です。({0})", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
@@ -4367,34 +4367,34 @@ namespace RsnKChk
 								CheckList.Add(recInfo, recInfo);
 							}
 						}
-						bResult2 = internalResult;
+						bResult2 = bError;
 					}
 
 					//2012.3.7修正
 					//3択式へのバージョンアップに伴い、JITEN_3はNULLも許容する様仕様変更
 					if (this.m_Jiten >= 3)
 					{
-						internalFieldname = "JITEN_3";
+						strField = "JITEN_3";
 						recInfo = null;
-						if (!dt.Rows[idx].IsNull(internalFieldname))
+						if (!dt.Rows[idx].IsNull(strField))
 						{
-							recInfo = dt.Rows[idx][internalFieldname].ToString();
+							recInfo = dt.Rows[idx][strField].ToString();
 						}
-						internalResult = false;
+						bError = false;
 						if (!String.IsNullOrEmpty(recInfo))
 						{
-							if (Double.TryParse(recInfo, out internalValue))
+							if (Double.TryParse(recInfo, out dValue))
 							{
 								//値が正常の範囲でない場合にエラー出力
 								//99999の時はエラーとしない
-								if ((internalValue >= 0 && internalValue <= 1) || internalValue == 99999.0d) internalResult = false; else internalResult = true;
+								if ((dValue >= 0 && dValue <= 1) || dValue == 99999.0d) bError = false; else bError = true;
 							}
 							else
 							{
-								internalResult = true;
+								bError = true;
 							}
 						}
-						if (internalResult)
+						if (bError)
 						{
 							recInfo = logInfo.CityCode + "," + logInfo.PrefName + "," + logInfo.CityName + "," + strFile.ToUpper() + ",状況類似,状況類似地域番号(JKONO)," + jyoukeiko + ",時点修正率3(JITEN_3)," + String.Format("値が正常範囲外です。({0})", recInfo);
 							if (!CheckList.ContainsKey(recInfo))
@@ -4405,7 +4405,7 @@ namespace RsnKChk
 								CheckList.Add(recInfo, recInfo);
 							}
 						}
-						bResult3 = internalResult;
+						bResult3 = bError;
 					}
 
 					//数値としての関連スコアチェック
