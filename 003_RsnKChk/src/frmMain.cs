@@ -2252,7 +2252,7 @@ namespace RsnKChk
 			bool		bColumn	= false;
 			string		strColumn;
 			int			idx;
-			short		sKei;
+			short		sYouto;
 			string		strEdit;
 			int			nValue;
 
@@ -2345,10 +2345,10 @@ namespace RsnKChk
 						}
 						else {
 							try {
-								// sKei is reused here to hold the YOUTO code. Values above 32767,
+								// The YOUTO code is held as a short. Values above 32767,
 								// such as "99999", throw and are reported as non-digits.
-								sKei = Convert.ToInt16(strValue);
-								if (sKei < 400 || sKei > 419) 
+								sYouto = Convert.ToInt16(strValue);
+								if (sYouto < 400 || sYouto > 419) 
 								{	// 用途地区ｺｰﾄﾞ400～419
 									strEdit = String.Format("{0}", idx + 1);
 									WriteLineLog(sw, String.Format("{0}ファイルの行{1}の{2}の値が用途地区コード400～419ではありません。", strFile, strEdit, strColumn));
@@ -2801,17 +2801,16 @@ namespace RsnKChk
 			public void SetDistinctErrCnt(int nMode, string sKey) {
 				switch (nMode) {
 				case 0:
-					// Mode 0 keys go to m_CheckList2 and mode 1 keys to m_CheckList1. Each mode
-					// has its own set, so the same key text under route values and standard lots
-					// counts once in each.
-					if (m_CheckList2.ContainsKey(sKey) == false) {
-						m_CheckList2.Add(sKey, sKey);
+					// Each mode has its own set, m_CheckList1 to 3 for modes 0 to 2, so the same
+					// key text under route values and standard lots counts once in each.
+					if (m_CheckList1.ContainsKey(sKey) == false) {
+						m_CheckList1.Add(sKey, sKey);
 						this.m_DistinctErrCnt += 1;
 					}
 					break;
 				case 1:
-					if (m_CheckList1.ContainsKey(sKey) == false) {
-						m_CheckList1.Add(sKey, sKey);
+					if (m_CheckList2.ContainsKey(sKey) == false) {
+						m_CheckList2.Add(sKey, sKey);
 						this.m_DistinctErrCnt += 1;
 					}
 					break;
@@ -2859,7 +2858,7 @@ namespace RsnKChk
 
 			bool				bCancel = false;	//ﾌﾟﾛｸﾞﾚｽﾊﾞｰ経由のﾁｪｯｸ中断要求
 
-			string fileExist = null;
+			string fileException = null;
 			string fileRepair = null;
 			string fileError = null;							//logファイルパス&名称
 			StreamWriter swLogCnt = null;					//市町村ごとのエラー集計ログ
@@ -2924,7 +2923,7 @@ namespace RsnKChk
 			string strLogCntFile = Path.Combine(m_strCheckPath, "エラー件数.csv");
 			fileError = Path.Combine(m_strCheckPath, "エラー検出.csv");
 			fileRepair = Path.Combine(m_strCheckPath, "エラー自動修正.csv");
-			fileExist=Path.Combine(m_strCheckPath, "エラー例外.csv");
+			fileException=Path.Combine(m_strCheckPath, "エラー例外.csv");
 
 			//出力ログファイルを開く     
 			FileStream fsLogCnt = new FileStream(strLogCntFile, FileMode.Create,
@@ -2944,7 +2943,7 @@ namespace RsnKChk
 			swLogRepair = new StreamWriter(fsLogRepair, encLogRepair);
 			
 			// The exception CSV gets no header line, unlike the other three.
-			FileStream fsLogException = new FileStream(fileExist, FileMode.Create,
+			FileStream fsLogException = new FileStream(fileException, FileMode.Create,
 				FileAccess.Write, FileShare.Read);
 			Encoding encLogException = Encoding.GetEncoding("Shift_JIS");
 			swLogException = new StreamWriter(fsLogException, encLogException);
@@ -4111,7 +4110,7 @@ namespace RsnKChk
 			bool		bColumn		= false;
 			string		strColumn;
 			int			idx;
-			short		sKei;
+			short		sYouto;
 			int			nValue;
 
 			double dValue;
@@ -4184,8 +4183,8 @@ namespace RsnKChk
 								// throws on values it cannot parse or that exceed 32767. Example:
 								// "99999" passes IsNumeric but is caught here and blanked like any
 								// other invalid code.
-								sKei = Convert.ToInt16(sData);
-								if (sKei < 400 || sKei > 419) 
+								sYouto = Convert.ToInt16(sData);
+								if (sYouto < 400 || sYouto > 419) 
 								{	// 用途地区ｺｰﾄﾞ400～419
 									bValue = true;
 								}
