@@ -6,7 +6,7 @@ using System.IO;
 namespace MapShape
 {
     /// <summary>
-    /// ShapePlygon类对应于shape文件中Geometry记录，存储多边形对象及其属性信息
+    /// ShapePolygon类对应于shape文件中Geometry记录，存储多边形对象及其属性信息
     /// </summary>
     public class ShapePolygon
     {
@@ -246,9 +246,9 @@ namespace MapShape
         }
     }
 
-    #region ShapePlygons类对象
+    #region ShapePolygons类对象
     /// <summary>
-    /// ShapePlygons类对象用于存储一个shape文件的所有多边形数据
+    /// ShapePolygons类对象用于存储一个shape文件的所有多边形数据
     /// </summary>
     public class ShapePolygons
     {
@@ -306,5 +306,5 @@ namespace MapShape
         }
 
     }
-    #endregion ShapePlygons类对象
+    #endregion ShapePolygons类对象
 }
